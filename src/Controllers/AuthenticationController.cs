@@ -76,9 +76,7 @@ namespace GALREVAN.PortalModules.Login.Controllers
                         returnUrl = "/";
                     }
 
-                    // The "/" prefix gives a path such as "//" when returnUrl is "/" or already
-                    // starts with a slash.
-                    return LocalRedirect("/" + returnUrl);
+                    return LocalRedirect("/" + returnUrl.TrimStart('/'));
                 }
 
                 // Only the error text is URL-encoded; returnUrl is inserted as it stands.
