@@ -79,8 +79,8 @@ namespace GALREVAN.PortalModules.Login.Controllers
                     return LocalRedirect("/" + returnUrl.TrimStart('/'));
                 }
 
-                // Only the error text is URL-encoded; returnUrl is inserted as it stands.
-                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Tên đăng nhập hoặc mật khẩu không chính xác")}";
+                // The return URL and the error text are URL-encoded.
+                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Tên đăng nhập hoặc mật khẩu không chính xác")}";
                 return LocalRedirect(errorMessage);
             }
             catch(Exception exception)
@@ -89,7 +89,7 @@ namespace GALREVAN.PortalModules.Login.Controllers
                 // exception itself.
                 _logger.LogError(exception, "");
 
-                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
+                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
                 return LocalRedirect(errorMessage);
             }
         }

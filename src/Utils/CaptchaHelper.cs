@@ -14,7 +14,7 @@ namespace GALREVAN.PortalModules.Login.Utils
             // The secret and the response go into the query string unencoded, so characters such
             // as '&' or '+' in either value would change the request.
             var secret = configuration["Captcha:SecretKey"];
-            var client = new WebClient();
+            using var client = new WebClient();
             var jsonResult = client.DownloadString($"{configuration["Captcha:VerifyUrl"] ?? "https://www.google.com/recaptcha/api/siteverify"}?secret={secret}&response={response}").ToString();
             return JsonConvert.DeserializeObject<CaptchaResponse>(jsonResult);
         }
