@@ -15,7 +15,7 @@ namespace GALREVAN.PortalModules.Login.Utils
             // as '&' or '+' in either value would change the request.
             var secret = configuration["Captcha:SecretKey"];
             using var client = new WebClient();
-            var jsonResult = client.DownloadString($"{configuration["Captcha:VerifyUrl"] ?? "https://www.google.com/recaptcha/api/siteverify"}?secret={secret}&response={response}").ToString();
+            var jsonResult = client.DownloadString($"{configuration["Captcha:VerifyUrl"] ?? "https://www.google.com/recaptcha/api/siteverify"}?secret={secret}&response={response}");
             return JsonConvert.DeserializeObject<CaptchaResponse>(jsonResult);
         }
     }
