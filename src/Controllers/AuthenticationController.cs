@@ -80,8 +80,8 @@ namespace GALREVAN.PortalModules.Login.Controllers
                 }
 
                 // The return URL and the error text are URL-encoded.
-                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Tên đăng nhập hoặc mật khẩu không chính xác")}";
-                return LocalRedirect(errorMessage);
+                var loginPageUrl = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Tên đăng nhập hoặc mật khẩu không chính xác")}";
+                return LocalRedirect(loginPageUrl);
             }
             catch(Exception exception)
             {
@@ -89,8 +89,8 @@ namespace GALREVAN.PortalModules.Login.Controllers
                 // exception itself.
                 _logger.LogError(exception, "");
 
-                var errorMessage = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
-                return LocalRedirect(errorMessage);
+                var loginPageUrl = $"/{portalSetting.LoginPageUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
+                return LocalRedirect(loginPageUrl);
             }
         }
 
